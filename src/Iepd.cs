@@ -58,7 +58,6 @@ namespace IepdBrowser
 		public bool HasChildElements(QName qname)
 		{
 			bool ret = false;
-			List<ElementInfo> l = new List<ElementInfo>();
 			var xst = GetSchemaType(qname);
 
 			if (xst == null)
@@ -165,8 +164,7 @@ namespace IepdBrowser
 
 		public bool HasChildElements(ElementInfo elInfo)
 		{
-			bool ret = elInfo.HasChildElements(this);
-			return ret;
+			return elInfo.HasChildElements(this);
 		}
 
 		protected void FindParent(XmlSchemaType xst)
@@ -243,8 +241,7 @@ namespace IepdBrowser
 
 		public XmlSchemaType GetSchemaType(QName qname)
 		{
-			var xqn = GetXmlQualifiedName(qname);
-			return GetSchemaType(xqn);
+			return GetSchemaType(GetXmlQualifiedName(qname));
 		}
 
 		public XmlSchemaType GetSchemaType(XmlQualifiedName xqn)
@@ -269,8 +266,7 @@ namespace IepdBrowser
 		/// </summary>
 		public XmlSchemaElement GetSchemaElement(QName qname)
 		{
-			var xqn = GetXmlQualifiedName(qname);
-			return GetSchemaElement(xqn);
+			return GetSchemaElement(GetXmlQualifiedName(qname));
 		}
 
 		public XmlSchemaElement GetSchemaElement(XmlQualifiedName xqn)
@@ -434,20 +430,17 @@ namespace IepdBrowser
 		{
 			string right = qname.RightOfRightmostOf(':');
 			string left = qname.LeftOfRightmostOf(':');
-			XmlQualifiedName xqn = new XmlQualifiedName(right, left);
-			return xqn;
+			return new XmlQualifiedName(right, left);
 		}
 
 		protected XmlQualifiedName GetXmlQualifiedName(string name, string ns)
 		{
-			XmlQualifiedName xqn = new XmlQualifiedName(name, ns);
-			return xqn;
+			return new XmlQualifiedName(name, ns);
 		}
 
 		protected XmlQualifiedName GetXmlQualifiedName(QName qname)
 		{
-			XmlQualifiedName xqn = new XmlQualifiedName(qname.name, qname.ns);
-			return xqn;
+			return new XmlQualifiedName(qname.name, qname.ns);
 		}
 	}
 }

@@ -13,8 +13,7 @@ namespace IepdBrowser
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
-			IepdBrowserForm ibf = new IepdBrowserForm();
-			Application.Run(ibf);
+			Application.Run(new IepdBrowserForm());
 		}
 	}
 }
